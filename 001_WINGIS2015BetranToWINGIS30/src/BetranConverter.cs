@@ -43,9 +43,9 @@ namespace WINGIS2015BetranToWINGIS30
         private Dictionary<string, string> SaveToXml(List<DbInstruction> dbInstructions, string destinationPath)
         {
             var paths = new Dictionary<string, string>();
-            // Appends a trailing backslash so the file name can be concatenated directly; an empty
-            // destination string throws here.
-            destinationPath = destinationPath[destinationPath.Length - 1] != '\\' ? destinationPath + @"\" : destinationPath;
+            // Appends a trailing directory separator so the file name can be concatenated directly;
+            // an empty destination string throws here.
+            destinationPath = destinationPath[destinationPath.Length - 1] != Path.DirectorySeparatorChar ? destinationPath + Path.DirectorySeparatorChar : destinationPath;
             foreach (var instruction in dbInstructions)
             {
                 var xmlBuilder = new GeneralBetranXmlBuilder(instruction);
