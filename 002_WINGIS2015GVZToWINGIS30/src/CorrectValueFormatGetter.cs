@@ -82,8 +82,6 @@ namespace WINGIS2015GVZToWINGIS30
                 elements.Add(element);
             }
 
-            // The lookup can return default(KeyValuePair) when no key matched, which is not null
-            // and would add a document with an empty URL.
             if (betranIdPathDictionary != null)
             {
                 var element = new XElement("Document",
@@ -153,8 +151,8 @@ namespace WINGIS2015GVZToWINGIS30
                 return "";
             }
             // Matches one to three "I" characters that follow at least one character and sit
-            // directly before whitespace; a group at the very end of the text is not found.
-            var regex = new Regex(@"(?<=.)I{1,3}(?=\s)");
+            // directly before whitespace or at the very end of the text.
+            var regex = new Regex(@"(?<=.)I{1,3}(?=\s|$)");
             return regex.Match(dangerousGoods).Value;
         }
 
@@ -165,9 +163,8 @@ namespace WINGIS2015GVZToWINGIS30
             if (betranIdPathDictionary != null && gisbauNo.Contains("USER") && !betranIdPathDictionary.ContainsKey("noBetran"))
             {
                 var betranId = gisbauNo.Substring("USER:".Length);
-                // SingleOrDefault throws if more than one key matched, which a Dictionary rules
-                // out.
-                return betranIdPathDictionary.SingleOrDefault(betran => betran.Key == betranId);
+                // Null when no instruction with that id was converted, so no link is added.
+                return betranIdPathDictionary.TryGetValue(betranId, out var path) ? new KeyValuePair<string, string>(betranId, path) : null;
             }
 
             return null;

@@ -55,8 +55,8 @@ namespace WINGIS2015GVZToWINGIS30
                 var group = enterprise.AsEnumerable();
                 var xMl = new GvzXmlBuilder(key, group, this._betranIdPathDictionary);
                 var xml = xMl.BuildXML();
-                // Appends a trailing backslash once; an empty destination path throws here.
-                destinationPath = destinationPath[destinationPath.Length-1] != '\\' ? destinationPath + @"\" : destinationPath;
+                // Appends a trailing directory separator once; an empty destination path throws here.
+                destinationPath = destinationPath[destinationPath.Length-1] != Path.DirectorySeparatorChar ? destinationPath + Path.DirectorySeparatorChar : destinationPath;
                 // Companies whose names differ only in invalid characters map to the same file,
                 // and the later one overwrites the earlier.
                 var savePath = destinationPath + "WINGIS2015Converted_" + DeleteIllegalFileNameChars(key) + ".wxmw";
