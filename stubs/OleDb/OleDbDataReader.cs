@@ -20,13 +20,18 @@ namespace System.Data.OleDb
         {
             _command = command;
             _reader = command.ExecuteReader();
-            var schema = _reader.GetSchemaTable();
+            // The table names are only looked up when a column name is shared.
+            DataTable schema = null;
             var names = Enumerable.Range(0, _reader.FieldCount).Select(_reader.GetName).ToList();
             for (var ordinal = 0; ordinal < names.Count; ordinal++)
             {
                 var name = names[ordinal];
-                var shared = names.Count(other => string.Equals(other, name, StringComparison.OrdinalIgnoreCase)) > 1;
-                _ordinals[shared ? schema.Rows[ordinal]["BaseTableName"] + "." + name : name] = ordinal;
+                if (names.Count(other => string.Equals(other, name, StringComparison.OrdinalIgnoreCase)) > 1)
+                {
+                    schema = schema ?? _reader.GetSchemaTable();
+                    name = schema.Rows[ordinal]["BaseTableName"] + "." + name;
+                }
+                _ordinals[name] = ordinal;
             }
         }
 
