@@ -23,6 +23,7 @@ namespace WINGIS2015ToWINGIS30.Tests
             var database = TestDatabase.Create(_directory, "user.db");
             AddInstruction(database, "b1", "Saegen", 529, "Kreissaege", "1", "0", " ", "5", null, "7");
             AddInstruction(database, "b2", "Bohren", 0, "");
+            AddInstruction(database, "b3", "Saegen", 0, "");
             TestDatabase.Insert(database, "UserBetranFreiTexte", ("newid", FreeTextId), ("Text", "Eigener Text"));
             AddText(database, "b1", "G", "5", "T", 4, false, "a", "b", "c");
             AddText(database, "b1", "G", "223", "G", 2, true);
@@ -33,9 +34,10 @@ namespace WINGIS2015ToWINGIS30.Tests
 
             var paths = new BetranConverter(database, destination).Convert();
 
-            Assert.Equal(new[] { "b1", "b2" }, paths.Keys.OrderBy(key => key));
+            Assert.Equal(new[] { "b1", "b2", "b3" }, paths.Keys.OrderBy(key => key));
             Assert.Equal(Path.Combine(destination, "WINGIS2015Converted_Saegen.wxmb"), paths["b1"]);
             Assert.Equal(Path.Combine(destination, "WINGIS2015Converted_Bohren.wxmb"), paths["b2"]);
+            Assert.Equal(Path.Combine(destination, "WINGIS2015Converted_Saegen_b3.wxmb"), paths["b3"]);
             Assert.All(paths.Values, path => Assert.True(File.Exists(path)));
 
             var xDoc = XDocument.Load(paths["b1"]);

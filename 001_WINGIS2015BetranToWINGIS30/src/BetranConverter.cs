@@ -50,10 +50,14 @@ namespace WINGIS2015BetranToWINGIS30
             {
                 var xmlBuilder = new GeneralBetranXmlBuilder(instruction);
                 var xDoc = xmlBuilder.BuildXML();
-                // Two instructions with the same title map to the same file name, so the later one
-                // overwrites the earlier file.
                 var title = DeleteIllegalFileNameChars(xDoc);
                 var path = destinationPath + "WINGIS2015Converted_" + title + ".wxmb";
+                // A file name that an earlier instruction already took gets this instruction's id,
+                // so no file is overwritten.
+                if (paths.Values.Contains(path, StringComparer.OrdinalIgnoreCase))
+                {
+                    path = destinationPath + "WINGIS2015Converted_" + title + "_" + instruction.Id + ".wxmb";
+                }
                 // Add throws on a duplicate instruction id, which aborts the remaining
                 // conversions.
                 paths.Add(instruction.Id, path);

@@ -32,9 +32,7 @@ namespace WINGIS2015GVZToWINGIS30
 
         public static string GetNewGisbauNr(string gisbauNo)
         {
-            // Contains runs before the whitespace check, so a null value throws here instead of
-            // returning "".
-            if (gisbauNo.Contains("USER") || String.IsNullOrWhiteSpace(gisbauNo))
+            if (String.IsNullOrWhiteSpace(gisbauNo) || gisbauNo.Contains("USER"))
             {
                 return "";
             }
@@ -160,7 +158,7 @@ namespace WINGIS2015GVZToWINGIS30
         {
             // Entries marked "USER" carry an instruction id after the "USER:" prefix; a "noBetran"
             // key in the dictionary turns the lookup off for all entries.
-            if (betranIdPathDictionary != null && gisbauNo.Contains("USER") && !betranIdPathDictionary.ContainsKey("noBetran"))
+            if (betranIdPathDictionary != null && gisbauNo?.Contains("USER") == true && !betranIdPathDictionary.ContainsKey("noBetran"))
             {
                 var betranId = gisbauNo.Substring("USER:".Length);
                 // Null when no instruction with that id was converted, so no link is added.
