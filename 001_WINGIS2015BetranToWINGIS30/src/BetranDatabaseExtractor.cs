@@ -150,10 +150,10 @@ namespace WINGIS2015BetranToWINGIS30
         {
             for (var index = stringList.Count - 1; index >= 0; index--)
             {
-                var myString = stringList[index];
-                if (string.IsNullOrWhiteSpace(myString))
+                var entry = stringList[index];
+                if (string.IsNullOrWhiteSpace(entry))
                 {
-                    stringList.Remove(myString);
+                    stringList.Remove(entry);
                 }
             }
         }

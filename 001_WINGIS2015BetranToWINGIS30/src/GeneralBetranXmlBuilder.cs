@@ -23,28 +23,28 @@ namespace WINGIS2015BetranToWINGIS30
             // The export date is the conversion day, not a value from the database.
             var date = DateTime.Today.ToString("yyyy-MM-dd");
             var xDoc = GetGeneralXmlStructure(_instruction, date);
-            XElement[] ghsPictogramms, pictograms, textblocks;
-            GetSpecifics(_instruction, out ghsPictogramms, out pictograms, out textblocks);
-            AddSpecifics(xDoc, ghsPictogramms, pictograms, textblocks);
+            XElement[] ghsPictograms, pictograms, textblocks;
+            GetSpecifics(_instruction, out ghsPictograms, out pictograms, out textblocks);
+            AddSpecifics(xDoc, ghsPictograms, pictograms, textblocks);
             return xDoc;
         }
 
-        private static void AddSpecifics(XDocument xmlInstruction, XElement[] ghsPictogramms, XElement[] pictograms, XElement[] textblocks)
+        private static void AddSpecifics(XDocument xmlInstruction, XElement[] ghsPictograms, XElement[] pictograms, XElement[] textblocks)
         {
             var pictogramArea = xmlInstruction.Descendants("Piktogramme").Single();
             // Adding a null array is a no-op, so instructions without GHS pictograms leave
             // Piktogramme empty.
-            pictogramArea.Add(ghsPictogramms);
+            pictogramArea.Add(ghsPictograms);
             var pictogram2Area = xmlInstruction.Descendants("Piktogramme2").Single();
             pictogram2Area.Add(pictograms);
             var textBlockArea = xmlInstruction.Descendants("TextBloecke").Single();
             textBlockArea.Add(textblocks);
         }
 
-        private static void GetSpecifics(DbInstruction dbInstruction, out XElement[] ghsPictograms, out XElement[] picograms, out XElement[] textblocks)
+        private static void GetSpecifics(DbInstruction dbInstruction, out XElement[] ghsPictograms, out XElement[] pictograms, out XElement[] textblocks)
         {
             ghsPictograms = SpecificBetranXmlBuilder.GetGhsPictograms(dbInstruction.GHSPictograms);
-            picograms = SpecificBetranXmlBuilder.GetPictograms(dbInstruction.Pictograms);
+            pictograms = SpecificBetranXmlBuilder.GetPictograms(dbInstruction.Pictograms);
             textblocks = SpecificBetranXmlBuilder.GetTextBlocks(dbInstruction);
         }
 
@@ -54,7 +54,7 @@ namespace WINGIS2015BetranToWINGIS30
         /// </summary>
         private static XDocument GetGeneralXmlStructure(DbInstruction dbInstruction, string date)
         {
-            var xmlInstruction =
+            return
                 new XDocument(
                 new XElement("MYBETRAN", new XAttribute("Version", "1.1"),
                     new XElement("Meta",
@@ -70,7 +70,6 @@ namespace WINGIS2015BetranToWINGIS30
                         new XElement("Piktogramme2"),
                         new XElement("Signalwort", "NONE")),
                     new XElement("TextBloecke")));
-            return xmlInstruction;
         }
     }
 }

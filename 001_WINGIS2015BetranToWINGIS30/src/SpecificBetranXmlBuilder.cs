@@ -29,13 +29,13 @@ namespace WINGIS2015BetranToWINGIS30
             {
                 ghsPictograms[i] = "GHS0" + ghsPictograms[i];
             }
-            var xmLelementsGhsPictograms = new List<XElement>();
+            var ghsPictogramElements = new List<XElement>();
             foreach (var ghsPictogram in ghsPictograms)
             {
                 var xmlPictogram = new XElement("Piktogramm", ghsPictogram);
-                xmLelementsGhsPictograms.Add(xmlPictogram);
+                ghsPictogramElements.Add(xmlPictogram);
             }
-            return xmLelementsGhsPictograms.ToArray();
+            return ghsPictogramElements.ToArray();
         }
 
         public static XElement[] GetTextBlocks(DbInstruction instruction)
@@ -58,13 +58,13 @@ namespace WINGIS2015BetranToWINGIS30
             {
                 // Stored block letters lack the "B" prefix, e.g. "S" becomes "BS".
                 var instructionBlock = "B" + newPhrase.InstructionBlock;
-                var blocks = instructionBlockElements.Single(blockElement => blockElement.Attribute("Block").Value == instructionBlock);
-                var clrf = newPhrase.NewLine ? 1 : 0;
+                var block = instructionBlockElements.Single(blockElement => blockElement.Attribute("Block").Value == instructionBlock);
+                var crlf = newPhrase.NewLine ? 1 : 0;
 
                 XElement textElement;
                 if (newPhrase.FreeTextPhrase != null)
                 {
-                    textElement = BuildFreeTextElement(instructionBlock, newPhrase, clrf);
+                    textElement = BuildFreeTextElement(instructionBlock, newPhrase, crlf);
                 }
                 else
                 {
@@ -73,7 +73,7 @@ namespace WINGIS2015BetranToWINGIS30
                     if (newPhrase.Group != "+")
                     {
                         var phraseId = newPhrase.Group + newPhrase.PhraseId;
-                        textElement = PrepareStdTextElement(newPhrase, phraseId, clrf);
+                        textElement = PrepareStdTextElement(newPhrase, phraseId, crlf);
                     }
                     else
                     {
@@ -132,14 +132,14 @@ namespace WINGIS2015BetranToWINGIS30
                                 phraseId = newPhrase.Group + newPhrase.PhraseId;
                                 break;
                         }
-                        textElement = PrepareStdTextElement(newPhrase, phraseId, clrf);
+                        textElement = PrepareStdTextElement(newPhrase, phraseId, crlf);
                     }
                 }
 
-                blocks.Add(textElement);
+                block.Add(textElement);
                 // Runs after every added text, so ids already remapped in this block are checked
                 // again without changing them further.
-                RemapDoublePhrases(blocks);
+                RemapDoublePhrases(block);
             }
             return instructionBlockElements.ToArray();
         }
@@ -159,28 +159,28 @@ namespace WINGIS2015BetranToWINGIS30
             headerBlock.Add(subtitle);
         }
 
-        private static XElement BuildFreeTextElement(string instructionBlock, DbInstructionText dbInstructionInstructionText, int clrf)
+        private static XElement BuildFreeTextElement(string instructionBlock, DbInstructionText dbInstructionText, int crlf)
         {
             return
                 new XElement("Text",
                     new XElement("TextID", "FREI" + instructionBlock),
                     new XElement("Text", "[#1]"),
-                    new XElement("P1", dbInstructionInstructionText.FreeTextPhrase),
+                    new XElement("P1", dbInstructionText.FreeTextPhrase),
                     new XElement("P2"),
                     new XElement("P3"),
-                    new XElement("CRLF", clrf));
+                    new XElement("CRLF", crlf));
         }
 
-        private static XElement PrepareStdTextElement(DbInstructionText dbInstructionInstructionText, string phraseId, int clrf)
+        private static XElement PrepareStdTextElement(DbInstructionText dbInstructionText, string phraseId, int crlf)
         {
-            CorrectParamaters(dbInstructionInstructionText.Parameters, phraseId);
-            var parameterElements = PrepareParameters(dbInstructionInstructionText);
+            CorrectParameters(dbInstructionText.Parameters, phraseId);
+            var parameterElements = PrepareParameters(dbInstructionText);
             return
                 new XElement("Text",
                 new XElement("TextID", phraseId),
                 new XElement("Text"),
                 parameterElements,
-                new XElement("CRLF", clrf));
+                new XElement("CRLF", crlf));
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace WINGIS2015BetranToWINGIS30
         /// and later digits are sources appended to it and then removed, except for "012", which
         /// appends but removes nothing. The list is modified in place.
         /// </summary>
-        private static void CorrectParamaters(List<string> parameters, string phraseId)
+        private static void CorrectParameters(List<string> parameters, string phraseId)
         {
             var parameterMap = XDocument.Parse(Resources.Parameters);
             // Ids starting with "+" or "#" are never remapped.
@@ -216,14 +216,14 @@ namespace WINGIS2015BetranToWINGIS30
             }
         }
 
-        private static List<XElement> PrepareParameters(DbInstructionText dbInstructionInstructionText)
+        private static List<XElement> PrepareParameters(DbInstructionText dbInstructionText)
         {
             var parameterElements = new List<XElement>();
             // Only the first three parameters are written, as P1 to P3; the list must still hold
             // at least three after correction.
             for (var i = 0; i < 3; i++)
             {
-                var parameter = new XElement("P" + (i + 1), dbInstructionInstructionText.Parameters[i]);
+                var parameter = new XElement("P" + (i + 1), dbInstructionText.Parameters[i]);
                 parameterElements.Add(parameter);
             }
             return parameterElements;
