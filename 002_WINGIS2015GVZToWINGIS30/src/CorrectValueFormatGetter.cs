@@ -55,7 +55,7 @@ namespace WINGIS2015GVZToWINGIS30
         /// Document order in the output is: safety data sheet, info link, register documents, then
         /// the operating-instruction link if one was found.
         /// </summary>
-        public static XElement[] GetDocuments(GVZ2015 oldEntry, string gisbauNr, KeyValuePair<string, string>? betranIdPathDictionary = null)
+        public static XElement[] GetDocuments(GVZ2015 oldEntry, string gisbauNr, KeyValuePair<string, string>? betran = null)
         {
             var elements = new List<XElement>();
 
@@ -80,11 +80,11 @@ namespace WINGIS2015GVZToWINGIS30
                 elements.Add(element);
             }
 
-            if (betranIdPathDictionary != null)
+            if (betran != null)
             {
                 var element = new XElement("Document",
                     new XElement("Type", "BA"),
-                    new XElement("URL", betranIdPathDictionary.Value.Value),
+                    new XElement("URL", betran.Value.Value),
                     new XElement("Description"));
                 elements.Add(element);
             }
@@ -154,7 +154,7 @@ namespace WINGIS2015GVZToWINGIS30
             return regex.Match(dangerousGoods).Value;
         }
 
-        public static KeyValuePair<string, string>? GetBetrans(Dictionary<string, string> betranIdPathDictionary, string gisbauNo)
+        public static KeyValuePair<string, string>? GetBetran(Dictionary<string, string> betranIdPathDictionary, string gisbauNo)
         {
             // Entries marked "USER" carry an instruction id after the "USER:" prefix; a "noBetran"
             // key in the dictionary turns the lookup off for all entries.

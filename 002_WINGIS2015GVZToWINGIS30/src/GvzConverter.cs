@@ -52,9 +52,8 @@ namespace WINGIS2015GVZToWINGIS30
             foreach (var enterprise in groupedByEnterprise)
             {
                 var key = enterprise.Key;
-                var group = enterprise.AsEnumerable();
-                var xMl = new GvzXmlBuilder(key, group, this._betranIdPathDictionary);
-                var xml = xMl.BuildXML();
+                var xmlBuilder = new GvzXmlBuilder(key, enterprise, this._betranIdPathDictionary);
+                var xml = xmlBuilder.BuildXML();
                 // Appends a trailing directory separator once; an empty destination path throws here.
                 destinationPath = destinationPath[destinationPath.Length-1] != Path.DirectorySeparatorChar ? destinationPath + Path.DirectorySeparatorChar : destinationPath;
                 // Companies whose names differ only in invalid characters map to the same file,

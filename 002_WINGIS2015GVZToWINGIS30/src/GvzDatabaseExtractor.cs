@@ -44,8 +44,8 @@ namespace WINGIS2015GVZToWINGIS30
                             // still open on the same connection.
                             var dbDocuments = GetDocuments(connection, id);
 
-                            var dbWorkspace = new GVZ2015(dbBaseData, dbAdditionalInformation, dbDocuments, dbGHSData, dbInstructionComplements);
-                            gvz2015Items.Add(dbWorkspace);
+                            var gvz2015Item = new GVZ2015(dbBaseData, dbAdditionalInformation, dbDocuments, dbGHSData, dbInstructionComplements);
+                            gvz2015Items.Add(gvz2015Item);
                         }
 
                     }
@@ -111,7 +111,7 @@ namespace WINGIS2015GVZToWINGIS30
             +        "ON gvzdokumente.stoffid = gvzstoffe.id "
             +  "WHERE  gvzstoffe.id  = ? ;";
            // A null id is bound as an empty string.
-           command.Parameters.AddWithValue("@id", (object)entryID ?? string.Empty);
+           command.Parameters.AddWithValue("@id", entryID ?? string.Empty);
             
            return command.ExecuteReader();
         }
@@ -144,8 +144,8 @@ namespace WINGIS2015GVZToWINGIS30
             var hPhrases = reader["ghs_hsaetze"]?.ToString();
             var pPhrases = reader["ghs_psaetze"]?.ToString();
             var signalWord = reader["ghs_signalwort"]?.ToString();
-            var ghsSonstigeEinstufung = reader["ghs_sonstigeeinstufung"]?.ToString();
-            return new DbGHSData(ghsPictograms, hPhrases, pPhrases, signalWord, ghsSonstigeEinstufung);
+            var ghsAdditionalClassification = reader["ghs_sonstigeeinstufung"]?.ToString();
+            return new DbGHSData(ghsPictograms, hPhrases, pPhrases, signalWord, ghsAdditionalClassification);
         }
 
         private static void DeleteEmptyStrings(List<string> stringList)

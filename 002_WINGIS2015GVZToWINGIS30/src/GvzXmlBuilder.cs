@@ -41,15 +41,15 @@ namespace WINGIS2015GVZToWINGIS30
 
                 var signalWord = CorrectValueFormatGetter.GetSignalWord(oldEntry.DbGHSData.SignalWord);
 
-                // The original number, not the converted one, is passed to GetBetrans below
+                // The original number, not the converted one, is passed to GetBetran below
                 // because only it still holds the "USER:" id.
                 var gisbauNr = CorrectValueFormatGetter.GetNewGisbauNr(oldEntry.DbBaseData.GisbauNo);
 
                 var pictograms = CorrectValueFormatGetter.GetPictograms(oldEntry.DbGHSData.GHSPictograms);
 
-                var betranIdPathDictionary = CorrectValueFormatGetter.GetBetrans(this._betranIdPathDictionary, oldEntry.DbBaseData.GisbauNo);
+                var betran = CorrectValueFormatGetter.GetBetran(this._betranIdPathDictionary, oldEntry.DbBaseData.GisbauNo);
 
-                var element2 = new XElement("Item",
+                var item = new XElement("Item",
                     new XAttribute("ID", oldEntry.DbBaseData.Id),
                     new XElement("TradeName", oldEntry.DbBaseData.Name),
                     new XElement("GHS_Pictograms", pictograms),
@@ -79,10 +79,10 @@ namespace WINGIS2015GVZToWINGIS30
                         new XElement("Ersthelfer", oldEntry.DbInstructionComplements.FirstAidPersonal),
                         new XElement("Entsorgung", oldEntry.DbInstructionComplements.Disposal1)),
                     new XElement("Documents",
-                        CorrectValueFormatGetter.GetDocuments(oldEntry, gisbauNr, betranIdPathDictionary)
+                        CorrectValueFormatGetter.GetDocuments(oldEntry, gisbauNr, betran)
                         ));
                 // Searches the whole tree for each item; there is exactly one Items element.
-                xml.Descendants("Items").Single().Add(element2);
+                xml.Descendants("Items").Single().Add(item);
             });
             return xml;
         }
