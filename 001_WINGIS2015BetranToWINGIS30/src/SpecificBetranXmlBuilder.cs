@@ -235,23 +235,23 @@ namespace WINGIS2015BetranToWINGIS30
         /// </summary>
         public static XElement[] GetPictograms(int dbInstructionPictograms)
         {
-            var xmlelementList = new List<XElement>();
+            var pictogramElements = new List<XElement>();
             if (dbInstructionPictograms - (int)Pictograms.Access >= 0)
             {
                 var pictogram = new XElement("Piktogramm", "ZUTRITT");
-                xmlelementList.Add(pictogram);
+                pictogramElements.Add(pictogram);
                 dbInstructionPictograms -= (int)Pictograms.Access;
             }
             if (dbInstructionPictograms - (int)Pictograms.Smoking >= 0)
             {
                 var pictogram = new XElement("Piktogramm", "RAUCHEN");
-                xmlelementList.Add(pictogram);
+                pictogramElements.Add(pictogram);
                 dbInstructionPictograms -= (int)Pictograms.Smoking;
             }
             if (dbInstructionPictograms - (int)Pictograms.Fire >= 0)
             {
                 var pictogram = new XElement("Piktogramm", "FEUER");
-                xmlelementList.Add(pictogram);
+                pictogramElements.Add(pictogram);
                 dbInstructionPictograms -= (int)Pictograms.Fire;
             }
             // Cross is consumed but produces no pictogram.
@@ -262,44 +262,44 @@ namespace WINGIS2015BetranToWINGIS30
             if (dbInstructionPictograms - (int)Pictograms.Visor >= 0)
             {
                 var pictogram = new XElement("Piktogramm", "VISIER");
-                xmlelementList.Add(pictogram);
+                pictogramElements.Add(pictogram);
                 dbInstructionPictograms -= (int)Pictograms.Visor;
             }
             if (dbInstructionPictograms - (int)Pictograms.Eyes >= 0)
             {
                 var pictogram = new XElement("Piktogramm", "AUGEN");
-                xmlelementList.Add(pictogram);
+                pictogramElements.Add(pictogram);
                 dbInstructionPictograms -= (int)Pictograms.Eyes;
             }
             if (dbInstructionPictograms - (int)Pictograms.RespiratoryOld2 >= 0)
             {
                 var pictogram = new XElement("Piktogramm", "ATEM");
-                xmlelementList.Add(pictogram);
+                pictogramElements.Add(pictogram);
                 dbInstructionPictograms -= (int)Pictograms.RespiratoryOld2;
             }
             // All three respiratory flags map to ATEM, which is written at most once.
             if (dbInstructionPictograms - (int)Pictograms.Respiratory >= 0)
             {
-                if (xmlelementList.All(pic => pic.Value != "ATEM"))
+                if (pictogramElements.All(pic => pic.Value != "ATEM"))
                 {
                     var pictogram = new XElement("Piktogramm", "ATEM");
-                    xmlelementList.Add(pictogram);
+                    pictogramElements.Add(pictogram);
                 }
                 dbInstructionPictograms -= (int)Pictograms.Respiratory;
             }
             if (dbInstructionPictograms - (int)Pictograms.RespiratoryOld1 >= 0)
             {
-                if (xmlelementList.All(pic => pic.Value != "ATEM"))
+                if (pictogramElements.All(pic => pic.Value != "ATEM"))
                 {
                     var pictogram = new XElement("Piktogramm", "ATEM");
-                    xmlelementList.Add(pictogram);
+                    pictogramElements.Add(pictogram);
                 }
                 dbInstructionPictograms -= (int)Pictograms.RespiratoryOld1;
             }
             if (dbInstructionPictograms - (int)Pictograms.Hand >= 0)
             {
                 var pictogram = new XElement("Piktogramm", "HAND");
-                xmlelementList.Add(pictogram);
+                pictogramElements.Add(pictogram);
                 dbInstructionPictograms -= (int)Pictograms.Hand;
             }
             // A remainder means bits above Access or a negative value, and the instruction cannot
@@ -308,7 +308,7 @@ namespace WINGIS2015BetranToWINGIS30
             {
                 throw new ArgumentOutOfRangeException();
             }
-            return xmlelementList.ToArray();
+            return pictogramElements.ToArray();
         }
 
         /// <summary>
